@@ -43,7 +43,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
 		arrayPriceText[2].text = GameSetting.localPriceArray[5];
 		arrayPriceText[3].text = GameSetting.localPriceArray[6];
 		arrayPriceText[4].text = GameSetting.localPriceArray[7];
-		arrayPriceText[5].text = GameSetting.localPriceArray[7];
+		arrayPriceText[5].text = GameSetting.localPriceArray[8];
 
 		if (m_StoreController == null)
 		{
@@ -166,7 +166,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
 			SoundManager.instance.Sound_BuyIAP ();
 			break;
 
-		case "btnBuyStarterPack":
+		case "com.cook.cookinggames.beginnerpack":
 			GameConstan.AddCoin (4000);
 			GameConstan.AddGem (25);
 			PlayerPrefs.SetInt ("is_buy_starter_pack", 1);
@@ -313,6 +313,11 @@ public class IAPManager : MonoBehaviour, IStoreListener
 			Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
 			addCoinGem ("com.cook.cookinggames.megachefpack");
 			
+		}
+		else if (String.Equals(args.purchasedProduct.definition.id, "com.cook.cookinggames.beginnerpack", StringComparison.Ordinal))
+		{
+			Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
+			addCoinGem ("com.cook.cookinggames.beginnerpack");
 		}
 		else
 		{

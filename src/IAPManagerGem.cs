@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Security;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
@@ -43,7 +42,7 @@ public class IAPManagerGem : MonoBehaviour, IStoreListener
 		arrayPriceText [2].text = GameSetting.localPriceArray[2] ;
 		arrayPriceText [3].text = GameSetting.localPriceArray[6] ;
 		arrayPriceText [4].text = GameSetting.localPriceArray[7] ;
-		arrayPriceText [5].text = GameSetting.localPriceArray[7] ;
+		arrayPriceText [5].text = GameSetting.localPriceArray[8] ;
 	}
 	
 	void OnEnable()
@@ -149,6 +148,12 @@ public class IAPManagerGem : MonoBehaviour, IStoreListener
 		case "com.cook.cookinggames.megachefpack":
 			GameConstan.AddCoin (200000);
 			GameConstan.AddGem (1000);
+			SoundManager.instance.Sound_BuyIAP ();
+			break;
+		case "com.cook.cookinggames.beginnerpack":
+			GameConstan.AddCoin (4000);
+			GameConstan.AddGem (25);
+			PlayerPrefs.SetInt ("is_buy_starter_pack", 1);
 			SoundManager.instance.Sound_BuyIAP ();
 			break;
 		}
@@ -311,6 +316,11 @@ public class IAPManagerGem : MonoBehaviour, IStoreListener
 					Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
 					addCoinGem ("com.cook.cookinggames.megachefpack");
 				}
+		else if(String.Equals(args.purchasedProduct.definition.id, "com.cook.cookinggames.beginnerpack", StringComparison.Ordinal))
+		{
+			Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
+			addCoinGem ("com.cook.cookinggames.beginnerpack");
+		}
 		else
 		{
 			Debug.Log ("Error no product !");
