@@ -28,12 +28,18 @@ public static class Program
 		Console.WriteLine("instance: " + (ListOrder.instance == order) + ", checkCus once enabled again: " + order.checkCus);
 
 		Console.WriteLine("== Shops");
-		SceneBuilder.Catalog();
 		GameSetting.IAP_Currency = "EUR";
 		GameSetting.localPriceArray = SceneBuilder.products.Select((product, i) => (0.89m + i).ToString()).ToArray();
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		SceneBuilder.Services();
+		Console.WriteLine("The store's catalog is empty:");
 		IAPManager coins = SceneBuilder.CoinShop();
+		SceneBuilder.Frames(0.15f);
+		coins.BuyProductWithID("com.cook.cookinggames.2500coins");
+		Console.WriteLine("The catalog is filled and the coin shop opened again:");
+		SceneBuilder.Catalog();
+		coins.gameObject.SetActive(false);
+		coins.gameObject.SetActive(true);
 		IAPManagerGem gems = SceneBuilder.GemShop();
 		IAPManagerBuyLife life = SceneBuilder.LifeShop();
 		IAPManagerBuyLife offer = SceneBuilder.GameScreens();
@@ -78,6 +84,7 @@ public static class Program
 		SettingSoundMusic.volumSound = 0.8f;
 		PlayerPrefs.SetInt("Pan1", 3);
 		screen.gameObject.SetActive(true);
+		float opened = Time.time;
 		Console.WriteLine(Find(screen, "txtLevel").GetComponent<Text>().text + ", volume " + screen.audio.volume + ", backdrop " + screen.blue.enabled
 			+ ", upgrade " + screen.buttonUpgrade.activeInHierarchy + ", Facebook button " + screen.btnFacebook.activeInHierarchy + ", high scores " + screen.highScores.activeInHierarchy);
 		Console.WriteLine("pans " + GameSetting.Round_Pan_Num + " " + GameSetting.Square_Pan_Num + ", dishes " + GameSetting.Dish_Bugger_Num + " " + GameSetting.Dish_Hotdog_Num);
@@ -85,7 +92,7 @@ public static class Program
 		{
 			SceneBuilder.Frames(0.1f);
 			string stars = new string(screen.star.Select(star => star.GetComponent<Image>().sprite.name == "star-level" ? '*' : '-').ToArray());
-			Console.WriteLine(string.Format("t={0:0.0}s x={1:0.#} stars {2} Facebook functions {3} tutorial step {4}", Time.time, screen.transform.localPosition.x,
+			Console.WriteLine(string.Format("t={0:0.0}s x={1:0.#} stars {2} Facebook functions {3} tutorial step {4}", Time.time - opened, screen.transform.localPosition.x,
 				stars, screen._FBFunctions.activeSelf, Array.FindIndex(TutorialMap.instance.steps, step => step.activeSelf)));
 		}
 		screen.Play();
