@@ -21,7 +21,8 @@ public static class SceneBuilder
 
 	public static void Frames(float seconds)
 	{
-		for (int i = 0; i < (int)System.Math.Round(seconds / 0.05f); i++)
+		int frames = (int)System.Math.Round(seconds / 0.05f);
+		for (int i = 0; i < frames; i++)
 		{
 			Engine.Frame(0.05f);
 		}

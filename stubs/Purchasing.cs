@@ -156,18 +156,20 @@ namespace UnityEngine.Purchasing
 			Engine.Run(Connect(listener, builder), () => true);
 		}
 
+		static Product Offer(ProductDefinition definition)
+		{
+			ProductMetadata metadata;
+			bool sold = StoreCatalog.prices.TryGetValue(definition.id, out metadata);
+			return new Product { definition = definition, availableToPurchase = sold, metadata = metadata ?? new ProductMetadata() };
+		}
+
 		// The store takes a frame to connect and another to answer.
 		static IEnumerator Connect(IStoreListener listener, ConfigurationBuilder builder)
 		{
 			yield return null;
 			yield return null;
 			Store store = new Store { listener = listener };
-			store.products = new ProductCollection { all = builder.products.Select(definition => new Product
-			{
-				definition = definition,
-				availableToPurchase = StoreCatalog.prices.ContainsKey(definition.id),
-				metadata = StoreCatalog.prices.ContainsKey(definition.id) ? StoreCatalog.prices[definition.id] : new ProductMetadata()
-			}).ToArray() };
+			store.products = new ProductCollection { all = builder.products.Select(Offer).ToArray() };
 			if (store.products.all.Any(product => product.availableToPurchase))
 			{
 				listener.OnInitialized(store, store);
