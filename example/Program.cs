@@ -86,7 +86,7 @@ public static class Program
 		screen.gameObject.SetActive(true);
 		float opened = Time.time;
 		Console.WriteLine(Find(screen, "txtLevel").GetComponent<Text>().text + ", volume " + screen.audio.volume + ", backdrop " + screen.blue.enabled
-			+ ", upgrade " + screen.buttonUpgrade.activeInHierarchy + ", Facebook button " + screen.btnFacebook.activeInHierarchy + ", high scores " + screen.highScores.activeInHierarchy);
+			+ ", upgrade " + screen.buttonUpgrade.activeInHierarchy + ", lock " + screen.lockUpgrade.activeInHierarchy + ", Facebook button " + screen.btnFacebook.activeInHierarchy + ", high scores " + screen.highScores.activeInHierarchy);
 		Console.WriteLine("pans " + GameSetting.Round_Pan_Num + " " + GameSetting.Square_Pan_Num + ", dishes " + GameSetting.Dish_Bugger_Num + " " + GameSetting.Dish_Hotdog_Num);
 		for (int i = 1; i <= 14; i++)
 		{

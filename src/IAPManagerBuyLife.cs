@@ -238,11 +238,11 @@ public class IAPManagerBuyLife : MonoBehaviour, IStoreListener
 		}
 		if (lifePrice)
 		{
-			lifePrice.text = localPriceArray[0];
+			lifePrice.text = controller.products.WithID("com.cook.cookinggames.upgradelifes").metadata.localizedPrice.ToString();
 		}
 		if (startPackPrice)
         {
-            startPackPrice.text = _Currency + " " +localPriceArray[1];
+            startPackPrice.text = _Currency + " " +controller.products.WithID("com.cook.cookinggames.beginnerpack").metadata.localizedPrice.ToString();
         }
     }
 

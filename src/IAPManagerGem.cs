@@ -252,12 +252,12 @@ public class IAPManagerGem : MonoBehaviour, IStoreListener
 		{
 			arrayCurrencyText[i].text = _Currency;	
 		}
-		arrayPriceText [0].text = localPriceArray [0];
-		arrayPriceText [1].text = localPriceArray [1];
-		arrayPriceText [2].text = localPriceArray [2];
-		arrayPriceText [3].text = localPriceArray [3];
-		arrayPriceText [4].text = localPriceArray [4];
-		arrayPriceText [5].text = localPriceArray [5];
+		arrayPriceText [0].text = controller.products.WithID ("com.cook.cookinggames.5gems").metadata.localizedPrice.ToString ();
+		arrayPriceText [1].text = controller.products.WithID ("com.cook.cookinggames.45gems").metadata.localizedPrice.ToString ();
+		arrayPriceText [2].text = controller.products.WithID ("com.cook.cookinggames.100gems").metadata.localizedPrice.ToString ();
+		arrayPriceText [3].text = controller.products.WithID ("com.cook.cookinggames.kitchenpack").metadata.localizedPrice.ToString ();
+		arrayPriceText [4].text = controller.products.WithID ("com.cook.cookinggames.restaurantpack").metadata.localizedPrice.ToString ();
+		arrayPriceText [5].text = controller.products.WithID ("com.cook.cookinggames.megachefpack").metadata.localizedPrice.ToString ();
 	}
 
 

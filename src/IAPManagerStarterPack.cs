@@ -169,7 +169,7 @@ public class IAPManagerStarterPack : MonoBehaviour, IStoreListener
 		m_StoreExtensionProvider = extensions;
 		foreach (Product product in controller.products.all) 
 		{
-			if (product.availableToPurchase && startPackPrice) 
+			if (product.availableToPurchase && startPackPrice && product.definition.id == "com.cook.cookinggames.beginnerpack") 
 			{
 				startPackPrice.text = product.metadata.isoCurrencyCode + " " + product.metadata.localizedPrice.ToString ();
 			}

@@ -47,7 +47,7 @@ public class LevelScreen : MonoBehaviour
 			lockUpgrade.SetActive (false);
 			buttonUpgrade.SetActive (true);
 		}else {
-			lockUpgrade.SetActive (false);
+			lockUpgrade.SetActive (true);
 			buttonUpgrade.SetActive (false);
 		}
 		LeanTween.moveLocalX(this.gameObject, 100, 0.3f).setEase(LeanTweenType.easeInOutSine).setOnComplete (()=>{

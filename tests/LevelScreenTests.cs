@@ -39,7 +39,7 @@ public class LevelScreenTests : GameTest
 		Assert.Equal(0.5f, screen.audio.volume);
 		Assert.True(screen.blue.enabled);
 		Assert.False(screen.buttonUpgrade.activeSelf);
-		Assert.False(screen.lockUpgrade.activeSelf);
+		Assert.True(screen.lockUpgrade.activeSelf);
 		Assert.True(screen.btnFacebook.activeSelf);
 		Assert.False(screen.highScores.activeSelf);
 		Assert.Equal(new[] { 3, 1, 1, 4 }, new[] { GameSetting.Round_Pan_Num, GameSetting.Dish_Bugger_Num, GameSetting.Square_Pan_Num, GameSetting.Dish_Hotdog_Num });

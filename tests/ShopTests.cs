@@ -166,6 +166,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void StarterPackPopupGrantsAndCloses()
 	{
+		StoreCatalog.Add("subscription", 4.99m, "USD");
 		StoreCatalog.pays = true;
 		IAPManagerStarterPack popup = SceneBuilder.StarterPackPopup();
 		Engine.Frame(0.05f);
