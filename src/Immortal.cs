@@ -11,7 +11,7 @@ public class Immortal : MonoBehaviour
 
 	void OnEnable()
 	{
-		_audioMixed.SetFloat (sound, 0);
+		_audioMixed.SetFloat (sound, unmute);
 		instance = this;
 		DontDestroyOnLoad(gameObject);
 	}
