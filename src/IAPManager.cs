@@ -3,7 +3,6 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
-using MobileNativePopups; 
 
 public class IAPManager : MonoBehaviour, IStoreListener
 {
@@ -44,11 +43,6 @@ public class IAPManager : MonoBehaviour, IStoreListener
 		arrayPriceText[3].text = GameSetting.localPriceArray[6];
 		arrayPriceText[4].text = GameSetting.localPriceArray[7];
 		arrayPriceText[5].text = GameSetting.localPriceArray[8];
-
-		if (m_StoreController == null)
-		{
-			
-		}
     }
 
     void OnEnable()

@@ -3,7 +3,6 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
-using MobileNativePopups; 
 
 
 public class IAPManagerBuyLife : MonoBehaviour, IStoreListener
@@ -53,10 +52,6 @@ public class IAPManagerBuyLife : MonoBehaviour, IStoreListener
         {
             startPackPrice.text = GameSetting.IAP_Currency + " " +GameSetting.localPriceArray[9];
         }
-        if (m_StoreController == null)
-		{
-			
-		}
     }
 
     void OnEnable()
