@@ -3,11 +3,11 @@ using UnityEngine.SceneManagement;
 
 public class GameLost : MonoBehaviour
 {
-	public static GameLost intance;
+	public static GameLost instance;
 
 	void Awake()
 	{
-		intance = this;
+		instance = this;
 	}
 
 	// The map is scene 2.

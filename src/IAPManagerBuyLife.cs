@@ -149,7 +149,7 @@ public class IAPManagerBuyLife : MonoBehaviour, IStoreListener
 			}
 			else if (GameManage.instance && GameManage.instance._gameLose.activeInHierarchy )
 			{
-				GameLost.intance.BackMap ();
+				GameLost.instance.BackMap ();
 			}
 			break;
 
