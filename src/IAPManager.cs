@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using System;
-using System.Collections.Generic;
 
 public class IAPManager : MonoBehaviour, IStoreListener
 {
@@ -23,7 +22,6 @@ public class IAPManager : MonoBehaviour, IStoreListener
 	private string[]                    arrayCurrency;
 	private string                      _Currency;
 	public Text                         startPackPrice;
-	private List<string>                localPriceArray = new List<string>();
 
 	void Awake ()
 	{
@@ -237,7 +235,6 @@ public class IAPManager : MonoBehaviour, IStoreListener
             if (item.availableToPurchase)
             {
                 _Currency = item.metadata.isoCurrencyCode;
-                localPriceArray.Add(item.metadata.localizedPrice.ToString());
             }
         }
         for (int i = 0; i < 6; i++)

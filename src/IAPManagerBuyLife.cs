@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using System;
-using System.Collections.Generic;
 
 
 public class IAPManagerBuyLife : MonoBehaviour, IStoreListener
@@ -28,7 +27,6 @@ public class IAPManagerBuyLife : MonoBehaviour, IStoreListener
 	public Text numberLife;
 	public GameObject buttonBuy;
 	public Text startPackPrice;
-	private List<string> localPriceArray = new List<string>();
 	void Awake ()
 	{
 		instance = this;
@@ -224,7 +222,6 @@ public class IAPManagerBuyLife : MonoBehaviour, IStoreListener
             if (item.availableToPurchase)
             {
                 _Currency = item.metadata.isoCurrencyCode;
-                localPriceArray.Add(item.metadata.localizedPrice.ToString());
             }
         }
 		if (lifeCurrency)

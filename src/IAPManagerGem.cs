@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Purchasing;
-using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
 
@@ -30,7 +29,6 @@ public class IAPManagerGem : MonoBehaviour, IStoreListener
 	/// <summary>
 	/// Start Price LocalisedPrice
 	/// </summary>
-	List<String> localPriceArray = new List<String> ();
 	void Start ()
 	{
 		for(int i = 0 ; i < 6 ; i++)
@@ -245,7 +243,6 @@ public class IAPManagerGem : MonoBehaviour, IStoreListener
 			if (product.availableToPurchase) 
 			{
 				_Currency = product.metadata.isoCurrencyCode;
-				localPriceArray.Add(product.metadata.localizedPrice.ToString());
 			}
 		}
 		for(int i = 0 ; i < 6 ; i++)
